@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 
 using NwndEntFwkWaAPI.BusinessObject;
-using NwndEntFwkWaAPI.Extenders;
 using NwndEntFwkWaAPI.Domain;
 
 namespace NwndEntFwkWa.Pages

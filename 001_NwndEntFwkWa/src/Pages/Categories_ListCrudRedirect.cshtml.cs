@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 
 using NwndEntFwkWaAPI.BusinessObject;
-using NwndEntFwkWaAPI.Extenders;
 using NwndEntFwkWaAPI.Domain;
 
 namespace NwndEntFwkWa.Pages

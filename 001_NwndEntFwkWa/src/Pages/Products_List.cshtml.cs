@@ -10,10 +10,6 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using NwndEntFwkWaAPI.BusinessObject;
-using NwndEntFwkWa.Models;
-using NwndEntFwkWa.Models.Resources;
-using NwndEntFwkWa.Libraries;
-using NwndEntFwkWa.Libraries.Exceptions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using NwndEntFwkWa.Pages.Shared;
 using NwndEntFwkWaAPI.BusinessObject;
 using System;
 using System.Collections.Generic;

@@ -8,8 +8,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using NwndEntFwkWaAPI.BusinessObject;
-using NwndEntFwkWaAPI.Exceptions;
-using NwndEntFwkWaAPI.Models.Base;
 using NwndEntFwkWa.PartialModels;
 
 namespace NwndEntFwkWa.Pages

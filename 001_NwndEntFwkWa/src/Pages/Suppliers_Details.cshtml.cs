@@ -6,8 +6,6 @@ using System.Text.Json;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using NwndEntFwkWaAPI.BusinessObject;
-using NwndEntFwkWaAPI.Exceptions;
-using NwndEntFwkWaAPI.Models.Base;
 using NwndEntFwkWa.PartialModels;
 using System.Threading.Tasks;
 

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using NwndEntFwkWaAPI.BusinessObject;
-using NwndEntFwkWaAPI.Models.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;

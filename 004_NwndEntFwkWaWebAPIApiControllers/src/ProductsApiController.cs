@@ -1,0 +1,8 @@
+using NwndEntFwkWaWebAPI.ApiControllers.Base;
+
+namespace NwndEntFwkWaWebAPI.ApiControllers
+{
+    public class ProductsApiController : ProductsApiControllerBase
+    {
+    }
+}
