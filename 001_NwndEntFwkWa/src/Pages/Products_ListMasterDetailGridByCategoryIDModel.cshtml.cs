@@ -89,43 +89,43 @@ namespace NwndEntFwkWa.Pages
                 // Convert.
                 foreach (dynamic rule in (dynamic)jsonResult["rules"])
                 {
-                    if ((rule["field"]).ToLower() == "productid")
+                    if (rule["field"].Value.ToLower() == "productid")
                     {
                       productID = Convert.ToInt32(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "productname")
+                    if (rule["field"].Value.ToLower() == "productname")
                     {
                       productName = Convert.ToString(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "supplierid")
+                    if (rule["field"].Value.ToLower() == "supplierid")
                     {
                       supplierID = Convert.ToInt32(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "categoryid")
+                    if (rule["field"].Value.ToLower() == "categoryid")
                     {
                       categoryID = Convert.ToInt32(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "quantityperunit")
+                    if (rule["field"].Value.ToLower() == "quantityperunit")
                     {
                       quantityPerUnit = Convert.ToString(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "unitprice")
+                    if (rule["field"].Value.ToLower() == "unitprice")
                     {
                       unitPrice = Convert.ToDecimal(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "unitsinstock")
+                    if (rule["field"].Value.ToLower() == "unitsinstock")
                     {
                       unitsInStock = Convert.ToInt16(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "unitsonorder")
+                    if (rule["field"].Value.ToLower() == "unitsonorder")
                     {
                       unitsOnOrder = Convert.ToInt16(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "reorderlevel")
+                    if (rule["field"].Value.ToLower() == "reorderlevel")
                     {
                       reorderLevel = Convert.ToInt16(rule["data"].Value);
                     }
-                    if ((rule["field"]).ToLower() == "discontinued")
+                    if (rule["field"].Value.ToLower() == "discontinued")
                     {
                         discontinued = Convert.ToBoolean(rule["data"].Value);
                     }
