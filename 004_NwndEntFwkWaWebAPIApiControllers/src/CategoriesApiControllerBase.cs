@@ -36,9 +36,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 				await CategoriesBase.DeleteAsync(id);
 				return Ok();
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				return BadRequest("Error Message: " + ex.Message + " Stack Trace: " + ex.StackTrace);
+				return BadRequest("Error Message: The row could not be deleted.");
 			}
 		}
 
@@ -52,9 +52,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 				await CategoriesBase.DeleteMultipleAsync(categoryIDList);
 				return Ok();
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				return BadRequest("Error Message: " + ex.Message + " Stack Trace: " + ex.StackTrace);
+				return BadRequest("Error Message: The rows could not be deleted.");
 			}
 		}
 
@@ -85,7 +85,7 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 			   foreach(var rule in jsonResult["rules"])
 			   {
 				   if ((rule["field"].Value.ToLower() == "categoryid"))
-					  categoryID = Convert.ToInt32(rule["data"].Value);
+					  categoryID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
 				   if ((rule["field"].Value.ToLower() == "categoryname"))
 					  categoryName = rule["data"].Value;
 				}
@@ -223,9 +223,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 
 				return Ok();
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				return BadRequest("Error Message: " + ex.Message + " Stack Trace: " + ex.StackTrace);
+				return BadRequest("Error Message: The row could not be saved.");
 			}
         }
 

@@ -44,9 +44,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
                 await ProductsBase.DeleteAsync(id);
                 return Ok();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest("Error Message: " + ex.Message + " Stack Trace: " + ex.StackTrace);
+                return BadRequest("Error Message: The row could not be deleted.");
             }
         }
         #endregion
@@ -62,9 +62,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
                 await ProductsBase.DeleteMultipleAsync(productIDList);
                 return Ok();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest("Error Message: " + ex.Message + " Stack Trace: " + ex.StackTrace);
+                return BadRequest("Error Message: The rows could not be deleted.");
             }
         }
         #endregion
@@ -105,7 +105,7 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
                 foreach (dynamic rule in (dynamic)jsonResult["rules"])
                 {
                     if (rule["field"].Value.ToLower() == "productid")
-                        productID = Convert.ToInt32(rule["data"].Value);
+                        productID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
                     if (rule["field"].Value.ToLower() == "productname")
                         productName = rule["data"].Value;
                     if (rule["field"].Value.ToLower() == "supplierid")
@@ -384,9 +384,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
                     await objProducts.UpdateAsync();
                 return Ok();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest("Error Message: " + ex.Message + " Stack Trace: " + ex.StackTrace);
+                return BadRequest("Error Message: The row could not be saved.");
             }
         }
         #endregion

@@ -34,9 +34,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 
                 return Ok();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest($"Error Message: {ex.Message} Stack Trace: {ex.StackTrace}");
+                return BadRequest("Error Message: The row could not be deleted.");
             }
         }
 
@@ -51,9 +51,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 
                 return Ok();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest($"Error Message: {ex.Message} Stack Trace: {ex.StackTrace}");
+                return BadRequest("Error Message: The rows could not be deleted.");
             }
         }
 
@@ -89,7 +89,7 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
                 
                 foreach (var rule in jsonResult["rules"])
                 {
-                    if (rule["field"].Value.ToLower() == "supplierid") supplierID = Convert.ToInt32(rule["data"].Value);
+                    if (rule["field"].Value.ToLower() == "supplierid") supplierID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
 
                     if (rule["field"].Value.ToLower() == "companyname") companyName = rule["data"].Value;
 
@@ -269,9 +269,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 
                 return Ok();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest($"Error Message: {ex.Message} Stack Trace: {ex.StackTrace}");
+                return BadRequest("Error Message: The row could not be saved.");
             }
         }
     }

@@ -71,6 +71,10 @@ namespace NwndEntFwkWa.Tests
             JsonElement row = await f.GetJsonAsync<JsonElement>(f.Api, table + "Api/SelectByPrimaryKey/" + id);
             Assert.Equal(renamed, row.GetProperty(NameField(table)).GetString());
             Assert.Equal(count, await f.GetJsonAsync<int>(f.Api, table + "Api/GetRecordCount"));
+
+            HttpResponseMessage missing = await f.PostJsonAsync(table + "Api/Update", new Dictionary<string, object> { [Key(table)] = 0, [NameField(table)] = renamed });
+            Assert.Equal(HttpStatusCode.BadRequest, missing.StatusCode);
+            Assert.DoesNotContain("Stack Trace", await missing.Content.ReadAsStringAsync());
         }
 
         [Theory]
@@ -84,6 +88,9 @@ namespace NwndEntFwkWa.Tests
 
             Assert.True((await f.Api.DeleteAsync(table + "Api/Delete/" + a)).IsSuccessStatusCode);
             Assert.True((await f.Api.DeleteAsync(table + "Api/DeleteMultiple?ids=" + b + "," + c)).IsSuccessStatusCode);
+            HttpResponseMessage notANumber = await f.Api.DeleteAsync(table + "Api/DeleteMultiple?ids=" + kept + ",x");
+            Assert.Equal(HttpStatusCode.BadRequest, notANumber.StatusCode);
+            Assert.DoesNotContain("Stack Trace", await notANumber.Content.ReadAsStringAsync());
 
             foreach (int gone in new[] { a, b, c })
                 Assert.Equal("", await (await f.Api.GetAsync(table + "Api/SelectByPrimaryKey/" + gone)).Content.ReadAsStringAsync());
@@ -162,6 +169,7 @@ namespace NwndEntFwkWa.Tests
             HttpResponseMessage response = await f.Api.DeleteAsync(table + "Api/Delete/" + id);
 
             Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+            Assert.DoesNotContain("Stack Trace", await response.Content.ReadAsStringAsync());
             Assert.Equal(id, (await f.GetJsonAsync<JsonElement>(f.Api, table + "Api/SelectByPrimaryKey/" + id)).GetProperty(Key(table)).GetInt32());
         }
 

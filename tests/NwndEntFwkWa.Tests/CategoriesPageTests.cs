@@ -37,7 +37,7 @@ namespace NwndEntFwkWa.Tests
             await f.GetJsonAsync<List<JsonElement>>(f.Api, "CategoriesApi/SelectAllDynamicWhere?categoryName=" + name);
 
         async Task<HttpResponseMessage> Call(string page, string handler, string query) =>
-            await f.Site.GetAsync("/" + page + "?handler=" + handler + "&" + query);
+            await f.PostFormAsync("/" + page + "?" + query, handler, new Dictionary<string, string>());
 
         static string Serialized(Dictionary<string, string> row) => "serializedData=" + Uri.EscapeDataString(JsonSerializer.Serialize(row));
 
@@ -78,6 +78,10 @@ namespace NwndEntFwkWa.Tests
             int id = Assert.Single(await RowsNamed(name)).GetProperty("CategoryID").GetInt32();
             Assert.True((await Call(page, "Update", "id=" + id + "&" + Serialized(new Dictionary<string, string> { ["CategoryID"] = id.ToString(), ["CategoryName"] = renamed }))).IsSuccessStatusCode);
             Assert.Equal(renamed, (await Row(id)).Value.GetProperty("CategoryName").GetString());
+            // A cross-site link (a GET) or a post without the page's token deletes nothing.
+            await f.Site.GetAsync("/" + page + "?handler=Remove&id=" + id);
+            Assert.Equal(HttpStatusCode.BadRequest, (await f.Site.PostAsync("/" + page + "?handler=Remove&id=" + id, null)).StatusCode);
+            Assert.NotNull(await Row(id));
             Assert.True((await Call(page, "Remove", "id=" + id)).IsSuccessStatusCode);
 
             Assert.Null(await Row(id));

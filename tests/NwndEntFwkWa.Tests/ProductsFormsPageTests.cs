@@ -200,6 +200,10 @@ namespace NwndEntFwkWa.Tests
 
         static string Serialized(object data) => Uri.EscapeDataString(JsonSerializer.Serialize(data));
 
+        /// <summary>Posts to a Products_ListInline handler with the page's token and returns the answer.</summary>
+        async Task<string> Inline(string handler, string query) =>
+            await (await f.PostFormAsync("/Products_ListInline?" + query, handler, new Dictionary<string, string>())).Content.ReadAsStringAsync();
+
         [Fact]
         public async Task InlineAddStoresTheRowsStringValues()
         {
@@ -211,7 +215,7 @@ namespace NwndEntFwkWa.Tests
                 ["UnitsInStock"] = "39", ["UnitsOnOrder"] = "0", ["ReorderLevel"] = "10", ["Discontinued"] = "True"
             });
 
-            Assert.True(await f.GetJsonAsync<bool>(f.Site, "/Products_ListInline?handler=Add&id=_empty&serializedData=" + row));
+            Assert.Equal("true", await Inline("Add", "id=_empty&serializedData=" + row));
 
             AssertStored(Assert.Single(await ProductsNamed(name)), name, supplierID, categoryID, 39);
         }
@@ -224,7 +228,7 @@ namespace NwndEntFwkWa.Tests
             string name = NwndFixture.Unique("InV");
             string row = Serialized(new Dictionary<string, string> { ["ProductID"] = id.ToString(), ["ProductName"] = name, ["UnitsInStock"] = "6", ["Discontinued"] = "False" });
 
-            Assert.True(await f.GetJsonAsync<bool>(f.Site, "/Products_ListInline?handler=Update&id=" + id + "&serializedData=" + row));
+            Assert.Equal("true", await Inline("Update", "id=" + id + "&serializedData=" + row));
 
             JsonElement stored = await ProductByKey(id);
             Assert.Equal(name, stored.GetProperty("ProductName").GetString());
@@ -238,7 +242,9 @@ namespace NwndEntFwkWa.Tests
         {
             int id = await Product(NwndFixture.Unique("InR"));
 
-            Assert.True(await f.GetJsonAsync<bool>(f.Site, "/Products_ListInline?handler=Remove&id=" + id));
+            await f.Site.GetAsync("/Products_ListInline?handler=Remove&id=" + id);
+            Assert.NotEqual("", await (await f.Api.GetAsync("ProductsApi/SelectByPrimaryKey/" + id)).Content.ReadAsStringAsync());
+            Assert.Equal("true", await Inline("Remove", "id=" + id));
 
             Assert.Equal("", await (await f.Api.GetAsync("ProductsApi/SelectByPrimaryKey/" + id)).Content.ReadAsStringAsync());
         }

@@ -48,7 +48,7 @@ namespace NwndEntFwkWa.Tests
 
         async Task<HttpResponseMessage> Call(string page, string handler, string query)
         {
-            return await f.Site.GetAsync("/" + page + "?handler=" + handler + "&" + query);
+            return await f.PostFormAsync("/" + page + "?" + query, handler, new Dictionary<string, string>());
         }
 
         static string Serialized(object model) => "serializedData=" + Uri.EscapeDataString(JsonSerializer.Serialize(model));

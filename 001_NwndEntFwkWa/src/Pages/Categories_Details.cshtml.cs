@@ -18,9 +18,10 @@ namespace NwndEntFwkWa.Pages
         [BindProperty]
         public string ReturnUrl { get; set; }
 
-        public async Task OnGetAsync(int id, string returnUrl)
+        public async Task<IActionResult> OnGetAsync(int id, string returnUrl)
         {
             await LoadPageAsync(id, returnUrl);
+            return Categories == null ? NotFound() : Page();
         }
 
         public async Task LoadPageAsync(int id, string returnUrl)
@@ -39,6 +40,7 @@ namespace NwndEntFwkWa.Pages
         private async Task<Categories> GetCategoriesByPrimaryKeyAsync(int categoryID)
         {
             string responseBody = await Functions.HttpClientGetAsync("CategoriesApi/SelectByPrimaryKey/" + categoryID.ToString());
+            if (string.IsNullOrEmpty(responseBody)) return null;
             Categories objCategories = System.Text.Json.JsonSerializer.Deserialize<Categories>(responseBody);
             return objCategories;
         }

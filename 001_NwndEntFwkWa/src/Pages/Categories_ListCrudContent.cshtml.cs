@@ -58,7 +58,7 @@ namespace NwndEntFwkWa.Pages
         #endregion
 
         // Called from ListCrud.js
-        public async Task<IActionResult> OnGetAddAsync(string serializedData)
+        public async Task<IActionResult> OnPostAddAsync(string serializedData)
         {
             Categories objCategories = JsonConvert.DeserializeObject<Categories>(serializedData);
 
@@ -68,7 +68,7 @@ namespace NwndEntFwkWa.Pages
         }
 
         // Called from ListCrud.js
-        public async Task<IActionResult> OnGetUpdateAsync(string serializedData)
+        public async Task<IActionResult> OnPostUpdateAsync(string serializedData)
         {
             Categories objCategories = JsonConvert.DeserializeObject<Categories>(serializedData);
 
@@ -82,7 +82,7 @@ namespace NwndEntFwkWa.Pages
         #region Delete
 
         // Called from ListCrud.js
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             // Returns: HttpResponseMessage or null
             var response = await Functions.HttpClientDeleteAsync("CategoriesApi/Delete/" + id.ToString());
@@ -151,7 +151,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objCategoriesCol == null)
             {
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
             }
             // NOTES: JsonResult is a form of ActionResult
             var jsonData = new // Note: Case is pertinent here.

@@ -16,9 +16,9 @@ namespace NwndEntFwkWa.Pages
     {
         #region Handler Methods
 
-        #region OnGetDelete - Called by ListCrud.js
+        #region OnPostDelete - Called by ListCrud.js
 
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             // Returns: HttpResponseMessage or null
             var response = await Functions.HttpClientDeleteAsync("CategoriesApi/Delete/" + id.ToString());
@@ -73,7 +73,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objCategoriesCol == null)
             {
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
             }
             // NOTES: JsonResult is a form of ActionResult
             var jsonData = new // Note: Case is pertinent here.

@@ -75,9 +75,9 @@ namespace NwndEntFwkWa.Pages
 
         #endregion
 
-        #region OnGetRemove
+        #region OnPostRemove
         // Called from ListForeach.cshtml
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             // Returns: HttpResponseMessage or null
             var response = await Functions.HttpClientDeleteAsync("CategoriesApi/Delete/" + id.ToString());

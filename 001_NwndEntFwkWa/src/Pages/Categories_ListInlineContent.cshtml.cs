@@ -35,9 +35,9 @@ namespace NwndEntFwkWa.Pages
 
         #region Handler Methods
 
-        #region OnGetDelete - Called by ListInline.js
+        #region OnPostDelete - Called by ListInline.js
 
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             // Returns: HttpResponseMessage or null
             var response = await Functions.HttpClientDeleteAsync("CategoriesApi/Delete/" + id.ToString());
@@ -56,7 +56,7 @@ namespace NwndEntFwkWa.Pages
         }
         #endregion
 
-        #region OnGetAdd and OnGetUpdate - Called by ListInline.js
+        #region OnPostAdd and OnPostUpdate - Called by ListInline.js
 
         #region NOTES
         // Validation.cshtml.cs is in the Razor Class Library.
@@ -70,7 +70,7 @@ namespace NwndEntFwkWa.Pages
         // In a Word Doc: 0_DotNetCore_Razor_Under the hood_Model_Binding.docx
         #endregion
 
-        public async Task<IActionResult> OnGetAddAsync(string serializedData)
+        public async Task<IActionResult> OnPostAddAsync(string serializedData)
         {
             Categories objCategories = JsonConvert.DeserializeObject<Categories>(serializedData);
 
@@ -79,7 +79,7 @@ namespace NwndEntFwkWa.Pages
             return new JsonResult(true);
         }
 
-        public async Task<IActionResult> OnGetUpdateAsync(int id, string serializedData)
+        public async Task<IActionResult> OnPostUpdateAsync(int id, string serializedData)
         {
             Categories objCategories = JsonConvert.DeserializeObject<Categories>(serializedData);
 
@@ -126,7 +126,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objCategoriesCol == null)
             {
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
             }
             // NOTES: JsonResult is a form of ActionResult
             var jsonData = new // Note: Case is pertinent here.

@@ -14,8 +14,8 @@ namespace NwndEntFwkWa.Pages
     {
         #region Handler Methods
 
-        #region OnGetDeleteMultiple - Called by ListMultipleDelete.js
-        public async Task<IActionResult> OnGetRemoveMultipleAsync(string ids)
+        #region OnPostDeleteMultiple - Called by ListMultipleDelete.js
+        public async Task<IActionResult> OnPostRemoveMultipleAsync(string ids)
         {
             // Returns: HttpResponseMessage or null
             var response = await Functions.HttpClientDeleteAsync("CategoriesApi/DeleteMultiple/?ids=" + ids);
@@ -70,7 +70,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objCategoriesCol == null)
             {
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
             }
             // NOTES: JsonResult is a form of ActionResult
             var jsonData = new // Note: Case is pertinent here.

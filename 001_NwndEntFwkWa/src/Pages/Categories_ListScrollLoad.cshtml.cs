@@ -50,7 +50,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objCategoriesCol == null)
             {
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
             }
             // NOTES: JsonResult is a form of ActionResult
             var jsonData = new // Note: Case is pertinent here.

@@ -42,9 +42,9 @@ namespace NwndEntFwkWa.Pages
                     // wins.
                     if (rule["field"].Value.ToLower() == "categoryid")
                     {   
-                        // Non-numeric data makes Convert.ToInt32 throw. -1 is treated below as no
-                        // ID filter.
-                        categoryID = Convert.ToInt32(rule["data"].Value);
+                        // Non-numeric data gives 0, which no key holds, so no row matches. -1 is
+                        // treated below as no ID filter.
+                        categoryID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
                     }
                     if (rule["field"].Value.ToLower() == "categoryname")
                     {
@@ -89,7 +89,7 @@ namespace NwndEntFwkWa.Pages
             int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
 
             if (objCategoriesCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
             else
             {
                 // This is the part that will satisfy the jqGrid when it comes looking

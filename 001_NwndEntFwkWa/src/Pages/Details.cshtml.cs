@@ -18,9 +18,10 @@ namespace NwndEntFwkWa.Pages
         [BindProperty]
         public string ReturnUrl { get; set; }
 
-        public async Task OnGetAsync(int id, string returnUrl)
+        public async Task<IActionResult> OnGetAsync(int id, string returnUrl)
         {
             await LoadPageAsync(id, returnUrl);
+            return Products == null ? NotFound() : Page();
         }
 
         /// <summary>
@@ -29,8 +30,9 @@ namespace NwndEntFwkWa.Pages
         /// </summary>
         public async Task LoadPageAsync(int id, string returnUrl)
         {
-            // A null result, such as a missing id, makes the copy below throw.
+            // A missing id gives null and leaves Products unset.
             Products objProducts = await GetProductsByPrimaryKeyAsync(id);
+            if (objProducts == null) return;
 
             Products objProductsTemp = new Products();
             objProductsTemp.ProductID = objProducts.ProductID;
@@ -68,6 +70,7 @@ namespace NwndEntFwkWa.Pages
         {
             string responseBody = await Functions.HttpClientGetAsync(
                 "ProductsApi/SelectByPrimaryKey/" + productID);
+            if (string.IsNullOrEmpty(responseBody)) return null;
             Products objProducts = JsonSerializer.Deserialize<Products>(responseBody);
 
             return objProducts;

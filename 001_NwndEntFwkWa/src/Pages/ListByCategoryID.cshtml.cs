@@ -78,10 +78,9 @@ namespace NwndEntFwkWa.Pages
             // whose cast to int is unspecified.
             int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
 
-            // This returns a JSON string literal, not an object, so the grid receives text rather
-            // than fields.
+            // An empty grid result: an object with no rows.
             if (objProductsCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             var jsonData = new
             {

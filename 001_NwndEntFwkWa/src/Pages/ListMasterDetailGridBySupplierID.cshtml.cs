@@ -52,7 +52,7 @@ namespace NwndEntFwkWa.Pages
 
             // Reached only when the service returned nothing.
             if (objSuppliersCol == null)
-                return new JsonResult("{ total = " + 0 + ", page = " + 0 + ", records = " + 0 + ", rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             //Return JSON data
             var jsonData = new
@@ -245,10 +245,9 @@ namespace NwndEntFwkWa.Pages
             //Calculate total number of pages
             int totalPages = (int)Math.Ceiling(totalRecords / (float)rows);
 
-            // A JSON string, not an object, is returned here, so the grid receives a quoted text
-            // value rather than total, page and records fields.
+            // An empty grid result: an object with no rows.
             if (objProductsCol == null)
-                return new JsonResult("{ total = " + 0 + ", page = " + 0 + ", records = " + 0 + ", rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             //Return JSON data
             var jsonData = new

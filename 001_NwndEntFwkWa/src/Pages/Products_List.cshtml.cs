@@ -68,10 +68,11 @@ namespace NwndEntFwkWa.Pages
                 // A filters string with no "rules" key throws here.
                 foreach (var rule in jsonResult["rules"])
                 {
-                    // Field names are matched case-insensitively. An unknown field is ignored, but
-                    // data that does not convert to the field's type throws and fails the request.
+                    // Field names are matched case-insensitively. An unknown field is ignored, a
+                    // ProductID that is not a number matches no row (0), and other data that does
+                    // not convert to the field's type throws and fails the request.
                     if (rule["field"].Value.ToLower() == "productid")
-                        productID = Convert.ToInt32(rule["data"].Value);
+                        productID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
                     if (rule["field"].Value.ToLower() == "productname")
                         productName = (string)rule["data"].Value;
                     if (rule["field"].Value.ToLower() == "supplierid")
@@ -128,9 +129,8 @@ namespace NwndEntFwkWa.Pages
             // divides by zero in floating point, and the cast turns the result into an undefined
             // int rather than throwing.
             int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
-            // When the page call comes back empty, the grid gets an empty result. That result is a
-            // JSON string literal, not an object with these fields.
-            if (objProductsCol == null) return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+            // When the page call comes back empty, the grid gets an empty result.
+            if (objProductsCol == null) return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             var jsonData = new
             {

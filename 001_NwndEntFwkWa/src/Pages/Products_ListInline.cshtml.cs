@@ -29,7 +29,7 @@ namespace NwndEntFwkWa.Pages
             CategoriesDropDownListData = await GetCategoriesDropDownListDataAsync();
         }
 
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             var response = await Functions.HttpClientDeleteAsync("ProductsApi/Delete/" + id);
 
@@ -44,7 +44,7 @@ namespace NwndEntFwkWa.Pages
             return BadRequest();
         }
 
-        public async Task<IActionResult> OnGetAddAsync(string serializedData)
+        public async Task<IActionResult> OnPostAddAsync(string serializedData)
         {
             Products objProducts = Newtonsoft.Json.JsonConvert.DeserializeObject<Products>(serializedData);
 
@@ -53,7 +53,7 @@ namespace NwndEntFwkWa.Pages
             return new JsonResult(true);
         }
 
-        public async Task<IActionResult> OnGetUpdateAsync(int id, string serializedData)
+        public async Task<IActionResult> OnPostUpdateAsync(int id, string serializedData)
         {
             Products objProducts = Newtonsoft.Json.JsonConvert.DeserializeObject<Products>(serializedData);
 
@@ -96,7 +96,7 @@ namespace NwndEntFwkWa.Pages
             int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);           
            
             if (objProductsCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             var jsonData = new
             {

@@ -36,7 +36,7 @@ namespace NwndEntFwkWa.Pages
             int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
 
             if (objCategoriesCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             var jsonData = new
             {
@@ -196,7 +196,7 @@ namespace NwndEntFwkWa.Pages
             int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
 
             if (objProductsCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             var jsonData = new
             {

@@ -51,7 +51,7 @@ namespace NwndEntFwkWa.Pages
 			// Return an error if there are no records returned
 			if (objCategoriesCol == null)
 			{
-				return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+				return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 			}
 
 			// Return the object required by the client-side jqGrid
@@ -191,7 +191,7 @@ namespace NwndEntFwkWa.Pages
 			// Return an error if there are no records returned
 			if (objProductsCol == null)
 			{
-				return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+				return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 			}
 
 			// Return the object required by the client-side jqGrid

@@ -40,7 +40,7 @@ namespace NwndEntFwkWa.Pages
             int totalPages = (int)System.Math.Ceiling((float)totalRecords / (float)rows);
 
             if (objSuppliersCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             var jsonData = new
             {
@@ -215,7 +215,7 @@ namespace NwndEntFwkWa.Pages
             int totalPages = (int)System.Math.Ceiling((float)totalRecords / (float)rows);
 
             if (objProductsCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             var jsonData = new
             {

@@ -42,9 +42,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objProductsCol == null)
             {
-                // This is a plain string, so JsonResult serializes it as one JSON string value,
-                // not as an object with these fields.
-                var emptyResult = "{ total = 0, page = 0, records = 0, rows = null }";
+                var emptyResult = new { total = 0, page = 0, records = 0, rows = (object)null };
                 return new JsonResult(emptyResult);
             }
 

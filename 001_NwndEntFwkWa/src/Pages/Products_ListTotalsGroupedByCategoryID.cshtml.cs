@@ -43,8 +43,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objProductsCol == null)
             {
-                // This is serialized as a JSON string, not as an object.
-                var emptyResult = "{ total = 0, page = 0, records = 0, rows = null }";
+                var emptyResult = new { total = 0, page = 0, records = 0, rows = (object)null };
                 return new JsonResult(emptyResult);
             }
 

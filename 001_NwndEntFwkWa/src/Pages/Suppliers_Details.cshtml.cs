@@ -30,9 +30,10 @@ namespace NwndEntFwkWa.Pages
 
         #region OnGet...
 
-        public async System.Threading.Tasks.Task OnGetAsync(int id, string returnUrl)
+        public async System.Threading.Tasks.Task<IActionResult> OnGetAsync(int id, string returnUrl)
         {
             await LoadPageAsync(id, returnUrl);
+            return Suppliers == null ? NotFound() : Page();
         }
 
         #endregion
@@ -61,7 +62,8 @@ namespace NwndEntFwkWa.Pages
         private async Task<Suppliers> GetSuppliersByPrimaryKeyAsync(int supplierID)
         {
             string responseBody = await Functions.HttpClientGetAsync("SuppliersApi/SelectByPrimaryKey/" + supplierID.ToString());
-            // Expects a JSON body. An empty response makes Deserialize throw.
+            // An empty response, for an id that no row has, gives null.
+            if (string.IsNullOrEmpty(responseBody)) return null;
             Suppliers objSuppliers = JsonSerializer.Deserialize<Suppliers>(responseBody);
 
             return objSuppliers;

@@ -21,19 +21,19 @@ namespace NwndEntFwkWa.Pages
         }
 
 
-        public async Task<IActionResult> OnGetAddAsync(string serializedData)
+        public async Task<IActionResult> OnPostAddAsync(string serializedData)
         {
             Suppliers objSuppliers = JsonConvert.DeserializeObject<Suppliers>(serializedData);
             await SuppliersFunctions.AddOrEditAsync(objSuppliers, CrudOperation.Insert, true);
             return new JsonResult(true);
         }
-        public async Task<IActionResult> OnGetUpdateAsync(string serializedData)
+        public async Task<IActionResult> OnPostUpdateAsync(string serializedData)
         {
             Suppliers objSuppliers = JsonConvert.DeserializeObject<Suppliers>(serializedData);
             await SuppliersFunctions.AddOrEditAsync(objSuppliers, CrudOperation.Update, true);
             return new JsonResult(true);
         }
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             var response = await Functions.HttpClientDeleteAsync("SuppliersApi/Delete/" + id.ToString());
             if (response != null)
@@ -80,7 +80,7 @@ namespace NwndEntFwkWa.Pages
                 };
                 return new JsonResult(jsonData);
             }
-            else return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+            else return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
         }
     }
 }

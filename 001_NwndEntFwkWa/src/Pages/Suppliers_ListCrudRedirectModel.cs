@@ -10,7 +10,7 @@ namespace NwndEntFwkWa.Pages
 {
     public class Suppliers_ListCrudRedirectModel : PageModel
     {
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             var response = await Functions.HttpClientDeleteAsync("SuppliersApi/Delete/" + id.ToString());
             if (response != null)
@@ -51,7 +51,7 @@ namespace NwndEntFwkWa.Pages
                 };
                 return new JsonResult(jsonData);
             }
-            else return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+            else return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
         }
     }
 }

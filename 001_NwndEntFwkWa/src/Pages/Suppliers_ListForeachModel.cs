@@ -48,7 +48,7 @@ namespace NwndEntFwkWa.Pages
             int currentPage = 1;
             await GetDataAsync(sidx, sord, currentPage);
         }
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             var response = await Functions.HttpClientDeleteAsync("SuppliersApi/Delete/" + id.ToString());
             if (response != null)

@@ -17,7 +17,7 @@ namespace NwndEntFwkWa.Pages
         public void OnGet()
         {
         }
-        public async Task<IActionResult> OnGetRemoveAsync(int id)
+        public async Task<IActionResult> OnPostRemoveAsync(int id)
         {
             var response = await Functions.HttpClientDeleteAsync("SuppliersApi/Delete/" + id.ToString());
             if (response != null)
@@ -26,13 +26,13 @@ namespace NwndEntFwkWa.Pages
             }
             else { return BadRequest(); }
         }
-        public async Task<IActionResult> OnGetAddAsync(string serializedData)
+        public async Task<IActionResult> OnPostAddAsync(string serializedData)
         {
             Suppliers objSuppliers = JsonConvert.DeserializeObject<Suppliers>(serializedData);
             await SuppliersFunctions.AddOrEditAsync(objSuppliers, CrudOperation.Insert, true);
             return new JsonResult(true);
         }
-        public async Task<IActionResult> OnGetUpdateAsync(int id, string serializedData)
+        public async Task<IActionResult> OnPostUpdateAsync(int id, string serializedData)
         {
             Suppliers objSuppliers = JsonConvert.DeserializeObject<Suppliers>(serializedData);
             await SuppliersFunctions.AddOrEditAsync(objSuppliers, CrudOperation.Update, true);
@@ -70,7 +70,7 @@ namespace NwndEntFwkWa.Pages
                 };
                 return new JsonResult(jsonData);
             }
-            else return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+            else return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
         }
     }
 }

@@ -10,7 +10,7 @@ namespace NwndEntFwkWa.Pages
 {
     public class Suppliers_ListMultipleDeleteModel : PageModel
     {
-        public async Task<IActionResult> OnGetRemoveMultipleAsync(string ids)
+        public async Task<IActionResult> OnPostRemoveMultipleAsync(string ids)
         {
             var response = await Functions.HttpClientDeleteAsync("SuppliersApi/DeleteMultiple/?ids=" + ids);
             if (response != null)
@@ -51,7 +51,7 @@ namespace NwndEntFwkWa.Pages
                 };
                 return new JsonResult(jsonData);
             }
-            else return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+            else return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
         }
     }
 }

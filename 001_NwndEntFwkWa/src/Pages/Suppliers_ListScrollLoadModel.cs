@@ -42,7 +42,7 @@ namespace NwndEntFwkWa.Pages
                 };
                 return new JsonResult(jsonData);
             }
-            else return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+            else return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
         }
     }
 }

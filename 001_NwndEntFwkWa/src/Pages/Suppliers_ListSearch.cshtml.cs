@@ -53,7 +53,7 @@ namespace NwndEntFwkWa.Pages
                     // Fields are matched case-insensitively, and unknown fields are ignored. If a
                     // field appears twice, the later rule wins.
                     if (rule["field"].Value.ToLower() == "supplierid")
-                        SupplierID = Convert.ToInt32(rule["data"].Value);
+                        SupplierID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
                     if (rule["field"].Value.ToLower() == "companyname")
                         CompanyName = rule["data"].Value;
                     if (rule["field"].Value.ToLower() == "contactname")
@@ -104,7 +104,7 @@ namespace NwndEntFwkWa.Pages
             // gives 5 pages.
             int totalPages = (Int32)Math.Ceiling((float)totalRecords / (float)rows);//calculate total pages
             if (objSuppliersCol == null)
-                return new JsonResult("{ total = 0, page = 0, records = 0, rows = null }");
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
             int page = _page;          
             var jsonData = new

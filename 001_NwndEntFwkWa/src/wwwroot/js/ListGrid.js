@@ -1,5 +1,6 @@
-// Shared by the grid pages: a jqGrid on one of the page's handlers, and a call to another handler
-// that reloads the grid when it succeeds and shows the server's refusal when it does not.
+// Shared by the grid pages: a jqGrid on one of the page's handlers, and a post, with the page's
+// antiforgery token, to another handler that reloads the grid when it succeeds and shows the
+// server's refusal when it does not.
 function listGrid(grid, options) {
     return $(grid).jqGrid($.extend(true, {
         url: "?handler=GridData", datatype: "json", mtype: "GET", rowNum: 15, viewrecords: true,
@@ -8,7 +9,8 @@ function listGrid(grid, options) {
 }
 
 function callHandler(grid, handler, params) {
-    return $.getJSON("?handler=" + handler, params)
+    var token = { __RequestVerificationToken: $("input[name=__RequestVerificationToken]").val() };
+    return $.post("?handler=" + handler, $.extend(token, params), null, "json")
         .done(function () { $(grid).trigger("reloadGrid"); $("#message").text(""); })
         .fail(function (xhr) { $("#message").text(handler + " failed: " + xhr.status + " " + (xhr.statusText || "") + ". The data service refused the change."); });
 }

@@ -122,18 +122,17 @@ namespace NwndEntFwkWaAPI.BusinessObject.Base
 
         public static async Task<List<Categories>> SortByExpressionAsync(List<Categories> objCategoriesCol, string sortExpression)
         {
-            // A null sortExpression throws here. Descending is detected in any letter case, but
-            // only the exact " DESC" and " desc" suffixes are stripped below, so any other casing
-            // leaves a name that matches no case.
+            // A null sortExpression throws here. The " desc" and " asc" suffixes are detected and
+            // stripped in any letter case.
             bool isSortDescending = sortExpression.ToLower().Contains(" desc");
             if (isSortDescending)
             {
-                sortExpression = sortExpression.Replace(" DESC", "");
+                sortExpression = sortExpression.Replace(" DESC", "", StringComparison.OrdinalIgnoreCase);
                 sortExpression = sortExpression.Replace(" desc", "");
             }
             else
             {
-                sortExpression = sortExpression.Replace(" ASC", "");
+                sortExpression = sortExpression.Replace(" ASC", "", StringComparison.OrdinalIgnoreCase);
                 sortExpression = sortExpression.Replace(" asc", "");
             }
 

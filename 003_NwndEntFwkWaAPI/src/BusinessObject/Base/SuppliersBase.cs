@@ -82,12 +82,12 @@ namespace NwndEntFwkWaAPI.BusinessObject.Base
             bool isSortDescending = sortExpression.ToLower().Contains(" desc");
             if (isSortDescending)
             {
-                sortExpression = sortExpression.Replace(" DESC", "");
+                sortExpression = sortExpression.Replace(" DESC", "", StringComparison.OrdinalIgnoreCase);
                 sortExpression = sortExpression.Replace(" desc", "");
             }
             else
             {
-                sortExpression = sortExpression.Replace(" ASC", "");
+                sortExpression = sortExpression.Replace(" ASC", "", StringComparison.OrdinalIgnoreCase);
                 sortExpression = sortExpression.Replace(" asc", "");
             }
 

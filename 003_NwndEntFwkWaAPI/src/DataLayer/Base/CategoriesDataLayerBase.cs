@@ -50,7 +50,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 			// Each method creates its own context, so entities returned by one call are not
 			// tracked by any later call. That is why UpdateAsync and DeleteAsync look the row up
 			// again instead of accepting an entity.
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// Returns null when no row has that key, so callers must check before use.
 			return await context.Categories
@@ -66,7 +66,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </returns>
 		internal static async Task<int> GetRecordCountAsync ()
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			return await context.Categories.CountAsync();
 		} // End of SelectCount method.
@@ -79,7 +79,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </returns>
 		internal static async Task<int> GetRecordCountDynamicWhereAsync (int? categoryID, string categoryName)
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// The int.MinValue default only gives the query a non-nullable value to compare
 			// against. When categoryID is null, the "categoryID == null" test is true, so the key
@@ -118,7 +118,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </returns>
 		internal static async Task<List<Categories>> SelectSkipAndTakeAsync (string sortByExpression, int startRowIndex, int rows)
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// Only a lowercase " desc" suffix picks the descending branch, and each case must
 			// match the whole expression exactly. Any other text falls to the CategoryID sort, so
@@ -200,7 +200,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 			int? categoryID, string categoryName, string sortByExpression, int startRowIndex, int rows
 		)
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// This uses the same sentinel and filter rules as GetRecordCountDynamicWhereAsync, so
 			// the count from that method matches the total rows this method pages over.
@@ -287,7 +287,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </returns>
 		internal static async Task<List<Categories>> SelectAllAsync ()
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// The whole table is read with no ordering applied, so row order depends on the
 			// database.
@@ -309,7 +309,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </returns>
 		internal static async Task<List<Categories>> SelectAllDynamicWhereAsync (int? categoryID, string categoryName)
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// A null ID with an empty name returns the whole table, the same as SelectAllAsync.
 			int categoryIDValue = int.MinValue;
@@ -334,7 +334,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </returns>
 		internal static async Task<List<Categories>> SelectCategoriesDropDownListDataAsync ()
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// The projection reads only the key and name columns. Every other property of the
 			// returned Categories objects keeps its default value, so these objects are fit only
@@ -360,7 +360,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </returns>
 		internal static async Task<int> InsertAsync (NwndEntFwkWaAPI.BusinessObject.Categories objCategories)
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// Only name and description are copied. The key is left unset so the database
 			// generates it, and any CategoryID on the business object is ignored.
@@ -391,7 +391,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </param>
 		internal static async Task UpdateAsync (NwndEntFwkWaAPI.BusinessObject.Categories objCategories)
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// The row is loaded into this context so the change tracker can detect which
 			// properties change. SaveChangesAsync then writes an update for only those columns.
@@ -422,7 +422,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 		/// </param>
 		internal static async Task DeleteAsync (int categoryID)
 		{
-			NorthwindContext context = new NorthwindContext();
+			using NorthwindContext context = new NorthwindContext();
 
 			// The row is fetched first because Remove needs a tracked entity from this context.
 			EF.Categories objCategories = await context.Categories

@@ -19,67 +19,67 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 
         internal static async Task<Products> SelectByPrimaryKeyAsync(int productID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await context.Products.Where(p => p.ProductID == productID).FirstOrDefaultAsync();
         }
 
         internal static async Task<int> GetRecordCountAsync()
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await context.Products.CountAsync();
         }
 
         internal static async Task<int> GetRecordCountBySupplierIDAsync(int? supplierID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await context.Products.Where(p => p.SupplierID == supplierID).CountAsync();
         }
 
         internal static async Task<int> GetRecordCountByCategoryIDAsync(int? categoryID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await context.Products.Where(p => p.CategoryID == categoryID).CountAsync();
         }
 
         internal static async Task<int> GetRecordCountDynamicWhereAsync(int? productID, string productName, int? supplierID, int? categoryID, string quantityPerUnit, decimal? unitPrice, short? unitsInStock, short? unitsOnOrder, short? reorderLevel, bool? discontinued)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await DynamicWhere(context, productID, productName, supplierID, categoryID, quantityPerUnit, unitPrice, unitsInStock, unitsOnOrder, reorderLevel, discontinued).CountAsync();
         }
 
         internal static async Task<List<Products>> SelectSkipAndTakeAsync(string sortByExpression, int startRowIndex, int rows)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await SortSkipAndTakeAsync(context.Products, sortByExpression, startRowIndex, rows);
         }
 
         internal static async Task<List<Products>> SelectSkipAndTakeBySupplierIDAsync(string sortByExpression, int startRowIndex, int rows, int? supplierID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await SortSkipAndTakeAsync(context.Products.Where(p => p.SupplierID == supplierID), sortByExpression, startRowIndex, rows);
         }
 
         internal static async Task<List<Products>> SelectSkipAndTakeByCategoryIDAsync(string sortByExpression, int startRowIndex, int rows, int? categoryID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await SortSkipAndTakeAsync(context.Products.Where(p => p.CategoryID == categoryID), sortByExpression, startRowIndex, rows);
         }
 
         internal static async Task<List<Products>> SelectSkipAndTakeDynamicWhereAsync(int? productID, string productName, int? supplierID, int? categoryID, string quantityPerUnit, decimal? unitPrice, short? unitsInStock, short? unitsOnOrder, short? reorderLevel, bool? discontinued, string sortByExpression, int startRowIndex, int rows)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await SortSkipAndTakeAsync(DynamicWhere(context, productID, productName, supplierID, categoryID, quantityPerUnit, unitPrice, unitsInStock, unitsOnOrder, reorderLevel, discontinued), sortByExpression, startRowIndex, rows);
         }
 
         internal static async Task<List<Products>> SelectAllAsync()
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await context.Products.ToListAsync();
         }
 
         internal static async Task<List<Products>> SelectAllDynamicWhereAsync(int? productID, string productName, int? supplierID, int? categoryID, string quantityPerUnit, decimal? unitPrice, short? unitsInStock, short? unitsOnOrder, short? reorderLevel, bool? discontinued)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await DynamicWhere(context, productID, productName, supplierID, categoryID, quantityPerUnit, unitPrice, unitsInStock, unitsOnOrder, reorderLevel, discontinued).ToListAsync();
         }
 
@@ -88,13 +88,13 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         /// </summary>
         internal static async Task<List<Products>> SelectProductsDropDownListDataAsync()
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await context.Products.Select(p => new Products { ProductID = p.ProductID, ProductName = p.ProductName }).ToListAsync();
         }
 
         internal static async Task<int> InsertAsync(BusinessObject.Products objProducts)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             Products efProducts = new Products();
             efProducts.ProductName = objProducts.ProductName;
             efProducts.SupplierID = objProducts.SupplierID;
@@ -112,7 +112,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 
         internal static async Task UpdateAsync(BusinessObject.Products objProducts)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             Products efProducts = await context.Products.Where(p => p.ProductID == objProducts.ProductID).FirstOrDefaultAsync();
             if (efProducts != null)
             {
@@ -131,7 +131,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 
         internal static async Task DeleteAsync(int productID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             Products efProducts = await context.Products.Where(p => p.ProductID == productID).FirstOrDefaultAsync();
             if (efProducts != null)
             {

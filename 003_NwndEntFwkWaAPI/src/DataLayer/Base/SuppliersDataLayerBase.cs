@@ -27,7 +27,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         //********************************************************
         internal static async Task<Suppliers> SelectByPrimaryKeyAsync(int supplierID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Returns null when no supplier has this ID. The ID is the primary key, so at most one
             // row can match.
             return await context.Suppliers.Where(s => s.SupplierID == supplierID).FirstOrDefaultAsync();
@@ -35,7 +35,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 
         internal static async Task<int> GetRecordCountAsync()
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Counts every supplier. No filter applies here.
             return await context.Suppliers.CountAsync();
         }
@@ -50,7 +50,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
             string region1, string postalCode, string country, 
             string phone, string fax)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // This placeholder is read only when supplierID has a value, and it then holds that
             // value. When supplierID is null, the ternary in the query skips the ID test, so
             // Int32.MinValue never filters out a row.
@@ -84,7 +84,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         /// </summary>
         internal static async Task<List<Suppliers>> SelectSkipAndTakeAsync(string sortByExpression, int startRowIndex, int rows)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Any value containing " desc" takes the descending branch, and the case labels need
             // an exact, case-sensitive match. A name that is listed nowhere, or has the wrong
             // case, falls to the default and sorts by SupplierID in the chosen direction. "city
@@ -176,7 +176,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
             string city, string region1, string postalCode, string country, string phone, 
             string fax, string sortByExpression, int startRowIndex, int rows)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Read only when supplierID has a value, so the Int32.MinValue placeholder never takes
             // part in the filter.
             int supplierIDValue = Int32.MinValue;
@@ -572,7 +572,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         /// </summary>
         internal static async Task<List<Suppliers>> SelectAllAsync()
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             return await context.Suppliers.ToListAsync();
         }
 
@@ -586,7 +586,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
             string region1, string postalCode, string country,
             string phone, string fax)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Read only when supplierID has a value. The ternary in the filter skips the ID test
             // otherwise.
             int supplierIDValue = Int32.MinValue;
@@ -614,7 +614,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         /// </summary>
         internal static async Task<List<Suppliers>> SelectSuppliersDropDownListDataAsync()
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Only SupplierID and CompanyName are filled. Every other property of these objects
             // stays at its default, so they are fit only for pick lists and must not be read for
             // other fields. No ordering is applied, so the list comes back in whatever order the
@@ -634,7 +634,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         /// </summary>
         internal static async Task<int> InsertAsync(BusinessObject.Suppliers objSuppliers)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             Suppliers efSuppliers = new Suppliers();
             efSuppliers.CompanyName = objSuppliers.CompanyName;
             efSuppliers.ContactName = objSuppliers.ContactName;
@@ -661,7 +661,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         /// </summary>
         internal static async Task UpdateAsync(BusinessObject.Suppliers objSuppliers)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Reading the row through this context makes the context track it. That tracking is
             // what lets SaveChangesAsync below detect the assigned properties and write them.
             Suppliers efSuppliers = await context.Suppliers.Where(
@@ -693,7 +693,7 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
         /// </summary>
         internal static async Task DeleteAsync(int supplierID)
         {
-            NorthwindContext context = new NorthwindContext();
+            using NorthwindContext context = new NorthwindContext();
             // Remove needs an entity the context tracks, so the row is read first. That costs one
             // query to load the row and one to delete it.
             Suppliers objSuppliers = await context.Suppliers.Where(
