@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 pg_lsclusters -h | grep -q ' online ' || pg_ctlcluster 15 main start
 su postgres -c "psql -q -c \"ALTER USER postgres PASSWORD 'postgres'\""
 dotnet dev-certs https --trust >/dev/null 2>&1 || true
-dotnet run --project 004_NwndEntFwkWaWebAPIApiControllers/src
+dotnet run --project NwndEntFwkWaWebAPI

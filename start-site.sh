@@ -4,4 +4,4 @@ set -e
 cd "$(dirname "$0")"
 dotnet dev-certs https --trust >/dev/null 2>&1 || true
 export SSL_CERT_DIR="$HOME/.aspnet/dev-certs/trust:/usr/lib/ssl/certs"
-dotnet run --project 001_NwndEntFwkWa/src
+dotnet run --project NwndEntFwkWa

@@ -61,7 +61,7 @@ namespace NwndEntFwkWa.Tests
         {
             DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory());
             while (!File.Exists(Path.Combine(dir.FullName, "NwndEntFwkWa.sln"))) dir = dir.Parent;
-            return Path.Combine(dir.FullName, "001_NwndEntFwkWa", "src");
+            return Path.Combine(dir.FullName, "NwndEntFwkWa");
         }
     }
 }
