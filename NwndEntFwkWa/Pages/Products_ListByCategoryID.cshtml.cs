@@ -53,7 +53,7 @@ namespace NwndEntFwkWa.Pages
             string sidx, string sord, int _page, int rows, int? categoryID)
         {
             // this method returns Json to populate a grid. It is called from the
-            // ListByCategoryID.cshtml page
+            // Products_ListByCategoryID.cshtml page
 
             int totalRecords = 0;
 

@@ -53,7 +53,7 @@ namespace NwndEntFwkWa.Pages
             string sidx, string sord, int _page, int rows, int? supplierID)
         {
             // this method returns Json to populate a grid. It is called from the
-            // ListBySupplierID.cshtml page
+            // Products_ListBySupplierID.cshtml page
 
             int totalRecords = 0;
 
