@@ -425,14 +425,14 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
 			using NorthwindContext context = new NorthwindContext();
 
 			// The row is fetched first because Remove needs a tracked entity from this context.
-			EF.Categories objCategories = await context.Categories
+			EF.Categories efCategories = await context.Categories
 				.Where(c => c.CategoryID == categoryID)
 				.FirstOrDefaultAsync();
 			
 			// Deleting a key that does not exist does nothing and raises no error.
-			if (objCategories != null)
+			if (efCategories != null)
 			{
-				context.Categories.Remove(objCategories);
+				context.Categories.Remove(efCategories);
 				await context.SaveChangesAsync();
 			}
 		} // End of DeleteAsync method.

@@ -696,13 +696,13 @@ namespace NwndEntFwkWaAPI.DataLayer.Base
             using NorthwindContext context = new NorthwindContext();
             // Remove needs an entity the context tracks, so the row is read first. That costs one
             // query to load the row and one to delete it.
-            Suppliers objSuppliers = await context.Suppliers.Where(
+            Suppliers efSuppliers = await context.Suppliers.Where(
                 s => s.SupplierID == supplierID).FirstOrDefaultAsync();
             // An unknown ID reads null, and the method then returns without deleting anything or
             // raising an error.
-            if (objSuppliers != null)
+            if (efSuppliers != null)
             {
-                context.Suppliers.Remove(objSuppliers);
+                context.Suppliers.Remove(efSuppliers);
                 await context.SaveChangesAsync();
             }
         }

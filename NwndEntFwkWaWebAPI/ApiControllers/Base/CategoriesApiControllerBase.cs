@@ -84,9 +84,9 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
 			   var jsonResult = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(filters);
 			   foreach(var rule in jsonResult["rules"])
 			   {
-				   if ((rule["field"].Value.ToLower() == "categoryid"))
+				   if (rule["field"].Value.ToLower() == "categoryid")
 					  categoryID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
-				   if ((rule["field"].Value.ToLower() == "categoryname"))
+				   if (rule["field"].Value.ToLower() == "categoryname")
 					  categoryName = rule["data"].Value;
 				}
 				if (categoryID == -1) categoryID = null;

@@ -81,7 +81,7 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
         }
         #endregion
 
-        #region By Table Filtering, Sorting and Row Paging, GIRD
+        #region By Table Filtering, Sorting and Row Paging, GRID
         [HttpGet]
         public async System.Threading.Tasks.Task<List<Products>> SelectSkipAndTakeWithFilters(string _search, string nd, int rows, int page, string sidx, string sord, string filters = "") 
         {
@@ -96,7 +96,7 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
             short? reorderLevel = null;
             bool? discontinued = null;
 
-            decimal intWhatever = -1;
+            int noFilterValue = -1;
 
 
             if (!String.IsNullOrEmpty(filters))
@@ -125,13 +125,13 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
                     if (rule["field"].Value.ToLower() == "discontinued")
                         discontinued = Convert.ToBoolean(rule["data"].Value);
                 }
-                productID = (productID == (int)intWhatever) ? null : productID;
-                supplierID = (supplierID == (int)intWhatever) ? null : supplierID;
-                categoryID = (categoryID == (int)intWhatever) ? null : categoryID;
-                unitPrice = (unitPrice == intWhatever) ? null : unitPrice;
-                unitsInStock = (unitsInStock == (int?)intWhatever) ? null : unitsInStock;
-                unitsOnOrder = (unitsOnOrder == (int?)intWhatever) ? null : unitsOnOrder;
-                reorderLevel = (reorderLevel == (int?)intWhatever) ? null : reorderLevel;
+                productID = (productID == noFilterValue) ? null : productID;
+                supplierID = (supplierID == noFilterValue) ? null : supplierID;
+                categoryID = (categoryID == noFilterValue) ? null : categoryID;
+                unitPrice = (unitPrice == noFilterValue) ? null : unitPrice;
+                unitsInStock = (unitsInStock == noFilterValue) ? null : unitsInStock;
+                unitsOnOrder = (unitsOnOrder == noFilterValue) ? null : unitsOnOrder;
+                reorderLevel = (reorderLevel == noFilterValue) ? null : reorderLevel;
             }
             var startRowIndex = (page * rows) - rows;
             var objProductsCol = await ProductsBase.SelectSkipAndTakeDynamicWhereAsync(productID,productName,supplierID,categoryID,quantityPerUnit,unitPrice,unitsInStock,unitsOnOrder,reorderLevel,discontinued,rows, startRowIndex, ValidateSortExpression(sidx + " " + sord));
@@ -263,7 +263,7 @@ namespace NwndEntFwkWaWebAPI.ApiControllers.Base
         #endregion
 
         #region Select...
-        #region By Table Dynamic Where Statement, Sorting and Row Paging GIRD
+        #region By Table Dynamic Where Statement, Sorting and Row Paging GRID
         [HttpGet]
         public async System.Threading.Tasks.Task<List<Products>> SelectSkipAndTakeDynamicWhere(int? productID, string productName, int? supplierID, int? categoryID, string quantityPerUnit, decimal? unitPrice, short? unitsInStock, short? unitsOnOrder, short? reorderLevel, bool? discontinued, int rows, int startRowIndex, string sortByExpression)
         {
