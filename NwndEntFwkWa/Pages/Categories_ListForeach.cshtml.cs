@@ -114,7 +114,7 @@ namespace NwndEntFwkWa.Pages
             // Get rows and page from settings
             int rows = Functions.GetGridNumberOfRows(); // Get the number of rows we wish to display per page from appSettings in Startup.cs
             int numberOfPagesToShow = Functions.GetGridNumberOfPagesToShow(); // Get the number of pagination buttons as set in appSettings in Startup.cs
-            int currentPage = (int)(_page == null ? 1 : Convert.ToInt32(_page));
+            int currentPage = _page == null ? 1 : Convert.ToInt32(_page);
             int startRowIndex = (currentPage * rows) - rows;
 
             // If the record count is dynamic, you MUST use Skip(#) to get the subset matching the current page

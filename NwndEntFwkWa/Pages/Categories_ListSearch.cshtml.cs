@@ -28,7 +28,7 @@ namespace NwndEntFwkWa.Pages
         {
 
             // Get filters
-            int? categoryID = new int?();
+            int? categoryID = null;
             string categoryName = "";
 
             if (!string.IsNullOrEmpty(filters))
@@ -60,26 +60,25 @@ namespace NwndEntFwkWa.Pages
             int startRowIndex = (_page * rows) - rows;
 
             // First get the total record count that satisfies the filter criteria
-            int totalRecords = 0;
 
             // A null categoryID concatenates as an empty string, so the API receives an empty
             // categoryID value.
-            string responseBody = await Functions.HttpClientGetAsync(("CategoriesApi/GetRecordCountDynamicWhere/?categoryID=" +
-                categoryID + "&categoryName=" + Uri.EscapeDataString(categoryName ?? "")));
+            string responseBody = await Functions.HttpClientGetAsync("CategoriesApi/GetRecordCountDynamicWhere/?categoryID=" +
+                categoryID + "&categoryName=" + Uri.EscapeDataString(categoryName ?? ""));
 
             // use System.Text.Json library to de-serialize the return payload
-            totalRecords = System.Text.Json.JsonSerializer.Deserialize<Int32>(responseBody);
+            int totalRecords = System.Text.Json.JsonSerializer.Deserialize<Int32>(responseBody);
 
             // Get the actual category collection data
             List<Categories> objCategoriesCol = null;
 
             // Paging example: _page 3 with rows 10 gives startRowIndex 20. The sort expression,
             // such as "CategoryName asc", is escaped because of its space.
-            string responseBody2 = await Functions.HttpClientGetAsync(("CategoriesApi/SelectSkipAndTakeDynamicWhere/?categoryID=" +
+            string responseBody2 = await Functions.HttpClientGetAsync("CategoriesApi/SelectSkipAndTakeDynamicWhere/?categoryID=" +
                 categoryID + "&categoryName=" + Uri.EscapeDataString(categoryName ?? "") +
                 "&rows=" + rows +
                 "&startRowIndex=" + startRowIndex +
-                "&sortByExpression=" + Uri.EscapeDataString(sidx + " " + sord)));
+                "&sortByExpression=" + Uri.EscapeDataString(sidx + " " + sord));
 
             // use System.Text.Json library to de-serialize the return payload
             if (!string.IsNullOrEmpty(responseBody2))

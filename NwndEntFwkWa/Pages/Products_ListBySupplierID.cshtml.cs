@@ -55,13 +55,11 @@ namespace NwndEntFwkWa.Pages
             // this method returns Json to populate a grid. It is called from the
             // Products_ListBySupplierID.cshtml page
 
-            int totalRecords = 0;
-
             string responseBody1 = await Functions.HttpClientGetAsync(
                 "ProductsApi/GetRecordCountBySupplierID/" + supplierID);
             // The count is fetched separately from the page of rows, so it can differ from them if
             // data changes between the two calls.
-            totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
+            int totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
 
             List<Products> objProductsCol = null;
 

@@ -17,11 +17,10 @@ namespace NwndEntFwkWa.Pages
         /// </summary>
         public async Task<IActionResult> OnGetGridDataAsync(string sidx, string sord, int _page, int rows)
         {
-            int totalRecords = 0;
             // The count covers all categories, not just this page, so the grid can show how many
             // pages exist.
             string responseBody1 = await Functions.HttpClientGetAsync("CategoriesApi/GetRecordCount/");
-            totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
+            int totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
 
             List<Categories> objCategoriesCol = null;
             // Here the page number is sent as is, and the categories service works out the offset
@@ -63,7 +62,7 @@ namespace NwndEntFwkWa.Pages
             string filters = "")
         {
             // -1 is the value the page sends to mean "no filter" for a numeric field.
-            int czk = -1;
+            int noFilterValue = -1;
 
             #region Edit
             int? productID = null;
@@ -132,22 +131,21 @@ namespace NwndEntFwkWa.Pages
                 }
 
                 // Turn the "no filter" -1 back into null so the criterion is left out. The decimal
-                // and short fields are compared with czk after widening, so -1 matches in each
-                // type.
-                if (productID == -1) productID = null;
-                if (supplierID == -1) supplierID = null;
-                if (categoryID == -1) categoryID = null;
-                if (unitPrice == czk) unitPrice = null;
-                if (unitsInStock == czk) unitsInStock = null;
-                if (unitsOnOrder == czk) unitsOnOrder = null;
-                if (reorderLevel == czk) reorderLevel = null;
+                // and short fields are compared with noFilterValue after widening, so -1 matches in
+                // each type.
+                if (productID == noFilterValue) productID = null;
+                if (supplierID == noFilterValue) supplierID = null;
+                if (categoryID == noFilterValue) categoryID = null;
+                if (unitPrice == noFilterValue) unitPrice = null;
+                if (unitsInStock == noFilterValue) unitsInStock = null;
+                if (unitsOnOrder == noFilterValue) unitsOnOrder = null;
+                if (reorderLevel == noFilterValue) reorderLevel = null;
                 #endregion
             }
 
             // Turns the 1-based page into a 0-based row offset, e.g. page 3 at 10 rows starts at
             // row 20.
             int startRowIndex = (_page * rows) - rows;
-            int totalRecords = 0;
 
             #region Edit
             // A null nullable becomes an empty string in the concatenation, so an unset criterion
@@ -168,7 +166,7 @@ namespace NwndEntFwkWa.Pages
             #endregion
             // The count and the page use the same criteria, so the total pages match the rows
             // actually returned.
-            totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
+            int totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
 
             List<Products> objProductsCol = null;
 
@@ -215,13 +213,13 @@ namespace NwndEntFwkWa.Pages
                             cell = new [] {
                                             objProducts.ProductID.ToString(),
                                             objProducts.ProductName,
-                                            "" + (objProducts.SupplierID.HasValue ? objProducts.SupplierID.Value.ToString(): "") ,
-                                            "" + (objProducts.CategoryID.HasValue ? objProducts.CategoryID.Value.ToString(): "") ,
+                                            objProducts.SupplierID.HasValue ? objProducts.SupplierID.Value.ToString(): "",
+                                            objProducts.CategoryID.HasValue ? objProducts.CategoryID.Value.ToString(): "",
                                             objProducts.QuantityPerUnit,
-                                            "" + (objProducts.UnitPrice.HasValue ? objProducts.UnitPrice.Value.ToString(): "") ,
-                                            "" + (objProducts.UnitsInStock.HasValue ? objProducts.UnitsInStock.Value.ToString(): "") ,
-                                            "" + (objProducts.UnitsOnOrder.HasValue ? objProducts.UnitsOnOrder.Value.ToString(): "") ,
-                                            "" + (objProducts.ReorderLevel.HasValue ? objProducts.ReorderLevel.Value.ToString(): "") ,
+                                            objProducts.UnitPrice.HasValue ? objProducts.UnitPrice.Value.ToString(): "",
+                                            objProducts.UnitsInStock.HasValue ? objProducts.UnitsInStock.Value.ToString(): "",
+                                            objProducts.UnitsOnOrder.HasValue ? objProducts.UnitsOnOrder.Value.ToString(): "",
+                                            objProducts.ReorderLevel.HasValue ? objProducts.ReorderLevel.Value.ToString(): "",
                                             objProducts.Discontinued.ToString()
                              }
                         }).ToArray()

@@ -39,7 +39,7 @@ namespace NwndEntFwkWa.Pages
 #pragma warning disable CS8629 // Nullable value type may be null.
             // Paging and sorting are passed to the service as page number and rows; the sort
             // column and direction are escaped because they come straight from the request.
-            string responseBody2 = await (Functions.HttpClientGetAsync("SuppliersApi/SelectSkipAndTake/?rows=" + rows + "&page=" + _page + "&sidx=" + EncodeQueryValue(sidx) + "&sord=" + EncodeQueryValue(sord)));
+            string responseBody2 = await Functions.HttpClientGetAsync("SuppliersApi/SelectSkipAndTake/?rows=" + rows + "&page=" + _page + "&sidx=" + EncodeQueryValue(sidx) + "&sord=" + EncodeQueryValue(sord));
 #pragma warning restore CS8629 // Nullable value type may be null.
 
             // An empty body leaves the list null, which yields the empty result below instead of a
@@ -101,26 +101,18 @@ namespace NwndEntFwkWa.Pages
             string filters = "")
         {
             //If search parameters sent then perform search else select all rows
-            int prodID = -1;
+            int noFilterValue = -1;
             // Every filter starts unset so that an absent rule is sent as an empty value.
-            int? productID;
-            productID = default(int?);
+            int? productID = null;
             string productName = string.Empty;
-            int? supplierID;
-            supplierID = default(int?);
-            int? categoryID;
-            categoryID = default(int?);
+            int? supplierID = null;
+            int? categoryID = null;
             string quantityPerUnit = string.Empty;
-            decimal? unitPrice;
-            unitPrice = default(decimal?);
-            short? unitsInStock;
-            unitsInStock = default(short?);
-            short? unitsOnOrder;
-            unitsOnOrder = default(short?);
-            short? reorderLevel;
-            reorderLevel = default(short?);
-            bool? discontinued;
-            discontinued = default(bool?);
+            decimal? unitPrice = null;
+            short? unitsInStock = null;
+            short? unitsOnOrder = null;
+            short? reorderLevel = null;
+            bool? discontinued = null;
 
             //Filter all data
             if (string.IsNullOrEmpty(filters) == false)
@@ -157,15 +149,15 @@ namespace NwndEntFwkWa.Pages
                 }
                 // A value of -1 in any numeric filter is treated as "no filter" and sent as an
                 // empty query value, so the service sees it the same as a missing rule.
-                if (productID == prodID) productID = null;
-                if (supplierID == prodID) supplierID = null;
-                if (categoryID == prodID) categoryID = null;
+                if (productID == noFilterValue) productID = null;
+                if (supplierID == noFilterValue) supplierID = null;
+                if (categoryID == noFilterValue) categoryID = null;
                 // The -1 sentinel is also compared against the decimal price, so a price filter of
                 // exactly -1 is dropped the same way as the id sentinels.
-                if (unitPrice == prodID) unitPrice = null;
-                if (unitsInStock == prodID) unitsInStock = null;
-                if (unitsOnOrder == prodID) unitsOnOrder = null;
-                if (reorderLevel == prodID) reorderLevel = null;
+                if (unitPrice == noFilterValue) unitPrice = null;
+                if (unitsInStock == noFilterValue) unitsInStock = null;
+                if (unitsOnOrder == noFilterValue) unitsOnOrder = null;
+                if (reorderLevel == noFilterValue) reorderLevel = null;
             }
 
             // One-based page to zero-based offset, e.g. page 3 with 10 rows gives 20.
@@ -173,19 +165,7 @@ namespace NwndEntFwkWa.Pages
 
             //This code will be used to find number of pages
             //Find out how many rows exists in the table
-            int totalRecords = 0;
 
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
-#pragma warning disable CS8629 // Nullable value type may be null.
 #pragma warning disable CS8629 // Nullable value type may be null.
 
            // Null nullable values concatenate as empty strings, so an unset filter reaches the
@@ -204,19 +184,8 @@ namespace NwndEntFwkWa.Pages
 
             // The count uses the same filters as the page query so the page total matches the
             // filtered rows.
-            totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
+            int totalRecords = JsonSerializer.Deserialize<int>(responseBody1);
 
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
-#pragma warning restore CS8629 // Nullable value type may be null.
 #pragma warning restore CS8629 // Nullable value type may be null.
 
             // Unlike the supplier query, this one is paged by row offset rather than by page

@@ -22,8 +22,6 @@ namespace NwndEntFwkWa.Pages
 	/// </summary>
 	public class Products_ListMasterDetailSubGridByCategoryIDModel : PageModel
 	{
-		// ** SECTION 5.1: SUBGRID ACTION METHODS **
-
 		public async Task<IActionResult> OnGetGridDataAsync(string sidx, string sord, int _page, int rows)
 		{
 			// Get the total count of records
@@ -80,7 +78,7 @@ namespace NwndEntFwkWa.Pages
 		{
 			// The client sends -1 to mean "no filter" for numeric fields, and these values are
 			// reset to null below.
-			int iID = -1;
+			int noFilterValue = -1;
 			// Construct where statement
 			int? productID = null;
 			string productName = String.Empty;
@@ -147,19 +145,18 @@ namespace NwndEntFwkWa.Pages
 				} // end of for
 
 				// Handle null values
-				if (productID == iID) productID = null;
-				if (supplierID == iID) supplierID = null;
-				if (categoryID == iID) categoryID = null;
+				if (productID == noFilterValue) productID = null;
+				if (supplierID == noFilterValue) supplierID = null;
+				if (categoryID == noFilterValue) categoryID = null;
 				// The -1 sentinel is compared as a decimal, so a price filter of -1 means no
 				// filter.
-				if (unitPrice == iID) unitPrice = null;
-				if (unitsInStock == (short)iID) unitsInStock = null;
-				if (unitsOnOrder == (short)iID) unitsOnOrder = null;
-				if (reorderLevel == (short)iID) reorderLevel = null;
+				if (unitPrice == noFilterValue) unitPrice = null;
+				if (unitsInStock == noFilterValue) unitsInStock = null;
+				if (unitsOnOrder == noFilterValue) unitsOnOrder = null;
+				if (reorderLevel == noFilterValue) reorderLevel = null;
 			} // end of if
 
 			// Get the total count of records
-			int totalRecords = 0;
 			// A null nullable turns into an empty string, so unset filters go out as empty
 			// parameters. This query matches the page query below, so the count and the rows
 			// agree.
@@ -169,7 +166,7 @@ namespace NwndEntFwkWa.Pages
 					"&quantityPerUnit=" + Uri.EscapeDataString(quantityPerUnit ?? String.Empty) + "&unitPrice=" + unitPrice.ToString() +
 					"&unitsInStock=" + unitsInStock.ToString() + "&unitsOnOrder=" + unitsOnOrder.ToString() +
 					"&reorderLevel=" + reorderLevel.ToString() + "&discontinued=" + discontinued.ToString());
-			totalRecords = System.Text.Json.JsonSerializer.Deserialize<int>(responseBody1);
+			int totalRecords = System.Text.Json.JsonSerializer.Deserialize<int>(responseBody1);
 
 			// Get the block of records(considering paging)
 			int startRowIndex = _page * rows - rows;

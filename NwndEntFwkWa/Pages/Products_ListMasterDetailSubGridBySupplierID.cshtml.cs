@@ -171,8 +171,6 @@ namespace NwndEntFwkWa.Pages
             var startRowIndex = (_page * rows) - rows;
 
             // Get the number of total records
-            int totalRecords = 0;
-
             // Null values concatenate as empty strings, so an unused filter is sent as "name=".
             // The count and the page query must carry identical filters, or the pager's total will
             // not match the rows.
@@ -187,7 +185,7 @@ namespace NwndEntFwkWa.Pages
             "&reorderLevel=" + reorderLevel +
             "&discontinued=" + discontinued);
 
-            totalRecords = JsonSerializer.Deserialize<int>(responseBody);
+            int totalRecords = JsonSerializer.Deserialize<int>(responseBody);
 
             List<Products> objProductsCol = null;
 

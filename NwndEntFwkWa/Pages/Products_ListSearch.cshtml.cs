@@ -34,9 +34,8 @@ namespace NwndEntFwkWa.Pages
 
         private async Task<List<Suppliers>> GetSuppliersDropDownListDataAsync()
         {
-            string ServiceURL = "SuppliersApi/SelectSuppliersDropDownListData/";
             //API call
-            string responseBody = await Functions.HttpClientGetAsync(ServiceURL);
+            string responseBody = await Functions.HttpClientGetAsync("SuppliersApi/SelectSuppliersDropDownListData/");
             //Deserialize a JSON object to a database object
             List<Suppliers> objSuppliersCol = System.Text.Json.JsonSerializer.Deserialize<List<Suppliers>>(responseBody);
             return objSuppliersCol;
@@ -44,9 +43,8 @@ namespace NwndEntFwkWa.Pages
 
         private async Task<List<Categories>> GetCategoriesDropDownListDataAsync()
         {
-            string ServiceURL = "CategoriesApi/SelectCategoriesDropDownListData/";
             //API call
-            string responseBody = await Functions.HttpClientGetAsync(ServiceURL);
+            string responseBody = await Functions.HttpClientGetAsync("CategoriesApi/SelectCategoriesDropDownListData/");
             //Deserialize a JSON object to a database object
             List<Categories> objCategoriesCol = System.Text.Json.JsonSerializer.Deserialize<List<Categories>>(responseBody);
             return objCategoriesCol;
@@ -58,8 +56,17 @@ namespace NwndEntFwkWa.Pages
         /// </summary>
         public async Task<IActionResult> OnGetGridDataWithFiltersAsync(string _search, string nd, int rows, int _page, string sidx, string sord, string filters = "")
         {
-            int NullNumForSelect = -1;
-    	    int? productID = null;		    string productName = string.Empty;		    int? supplierID = null;		    int? categoryID = null;		    string quantityPerUnit = string.Empty;		    decimal? unitPrice = null;		    short? unitsInStock = null;		    short? unitsOnOrder = null;		    short? reorderLevel = null;		    bool? discontinued = null;		
+            int noFilterValue = -1;
+            int? productID = null;
+            string productName = string.Empty;
+            int? supplierID = null;
+            int? categoryID = null;
+            string quantityPerUnit = string.Empty;
+            decimal? unitPrice = null;
+            short? unitsInStock = null;
+            short? unitsOnOrder = null;
+            short? reorderLevel = null;
+            bool? discontinued = null;
 
 			if (!string.IsNullOrEmpty(filters))
             {
@@ -74,13 +81,13 @@ namespace NwndEntFwkWa.Pages
                     if (rule["field"].Value.ToLower() == "productid")
                         productID = int.TryParse(Convert.ToString(rule["data"].Value), out int parsedID) ? parsedID : 0;
                     if (rule["field"].Value.ToLower() == "productname")
-                        productName = (string)rule["data"].Value;
+                        productName = rule["data"].Value;
                     if (rule["field"].Value.ToLower() == "supplierid")
                         supplierID = Convert.ToInt32(rule["data"].Value);
                     if (rule["field"].Value.ToLower() == "categoryid")
                         categoryID = Convert.ToInt32(rule["data"].Value);
                     if (rule["field"].Value.ToLower() == "quantityperunit")
-                        quantityPerUnit = (string)rule["data"].Value;
+                        quantityPerUnit = rule["data"].Value;
                     if (rule["field"].Value.ToLower() == "unitprice")
                         unitPrice = Convert.ToDecimal(rule["data"].Value);
                     if (rule["field"].Value.ToLower() == "unitsinstock")
@@ -96,17 +103,22 @@ namespace NwndEntFwkWa.Pages
 			    // A filter value of -1 means the drop-down's "all" choice, so it is turned back
 			    // into null before the query is built. The discontinued filter has no such marker
 			    // and stays as parsed.
-			    if (productID == NullNumForSelect) productID = null;			    if (supplierID == NullNumForSelect) supplierID = null;			    if (categoryID == NullNumForSelect) categoryID = null;			    if (unitPrice == NullNumForSelect) unitPrice = null;			    if (unitsInStock == NullNumForSelect) unitsInStock = null;			    if (unitsOnOrder == NullNumForSelect) unitsOnOrder = null;			    if (reorderLevel == NullNumForSelect) reorderLevel = null;			    
+                if (productID == noFilterValue) productID = null;
+                if (supplierID == noFilterValue) supplierID = null;
+                if (categoryID == noFilterValue) categoryID = null;
+                if (unitPrice == noFilterValue) unitPrice = null;
+                if (unitsInStock == noFilterValue) unitsInStock = null;
+                if (unitsOnOrder == noFilterValue) unitsOnOrder = null;
+                if (reorderLevel == noFilterValue) reorderLevel = null;
             }
 
             // Pages are 1-based here, so page 3 at 10 rows starts at row index 20. A page of 0
             // gives a negative start index.
             int startRowIndex = (_page * rows) - rows;
 
-            int totalRecords = 0;
             //API call
             string responseBody = await Functions.HttpClientGetAsync("ProductsApi/GetRecordCountDynamicWhere/?productID=" + productID + "&productName=" + Uri.EscapeDataString(productName ?? string.Empty) + "&supplierID=" + supplierID + "&categoryID=" + categoryID + "&quantityPerUnit=" + Uri.EscapeDataString(quantityPerUnit ?? string.Empty) + "&unitPrice=" + unitPrice + "&unitsInStock=" + unitsInStock + "&unitsOnOrder=" + unitsOnOrder + "&reorderLevel=" + reorderLevel + "&discontinued=" + discontinued);
-            totalRecords = System.Text.Json.JsonSerializer.Deserialize<Int32>(responseBody);
+            int totalRecords = System.Text.Json.JsonSerializer.Deserialize<Int32>(responseBody);
             List<Products> objProductsCol = null;
             //API call
             StringBuilder URIStr = new StringBuilder("ProductsApi/SelectSkipAndTakeDynamicWhere/?productID=" + productID + "&productName=" + Uri.EscapeDataString(productName ?? string.Empty) + "&supplierID=" + supplierID + "&categoryID=" + categoryID + "&quantityPerUnit=" + Uri.EscapeDataString(quantityPerUnit ?? string.Empty) + "&unitPrice=" + unitPrice + "&unitsInStock=" + unitsInStock + "&unitsOnOrder=" + unitsOnOrder + "&reorderLevel=" + reorderLevel + "&discontinued=" + discontinued);

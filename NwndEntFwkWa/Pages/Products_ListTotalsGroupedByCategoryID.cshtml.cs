@@ -43,8 +43,7 @@ namespace NwndEntFwkWa.Pages
 
             if (objProductsCol == null)
             {
-                var emptyResult = new { total = 0, page = 0, records = 0, rows = (object)null };
-                return new JsonResult(emptyResult);
+                return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
             }
 
             var jsonData = new

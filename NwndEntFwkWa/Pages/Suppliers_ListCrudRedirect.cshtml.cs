@@ -21,17 +21,13 @@ namespace NwndEntFwkWa.Pages
         }
         public async Task<IActionResult> OnGetGridDataAsync(string sidx, string sord, int _page, int rows)
         {
-            string responseBody;
-            int totalRecords;
-            List<Suppliers> objSuppliersCol;
-            int totalPages;
-            responseBody = await Functions.HttpClientGetAsync("SuppliersApi/GetRecordCount/");
-            totalRecords = JsonSerializer.Deserialize<int>(responseBody);
-            objSuppliersCol = null;
+            string responseBody = await Functions.HttpClientGetAsync("SuppliersApi/GetRecordCount/");
+            int totalRecords = JsonSerializer.Deserialize<int>(responseBody);
+            List<Suppliers> objSuppliersCol = null;
             responseBody = await Functions.HttpClientGetAsync("SuppliersApi/SelectSkipAndTake/?rows=" + rows.ToString() + "&page=" + _page.ToString() + "&sidx=" + sidx + "&sord=" + sord);
             if (!string.IsNullOrEmpty(responseBody))
                 objSuppliersCol = JsonSerializer.Deserialize<List<Suppliers>>(responseBody);
-            totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
+            int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
 
             
             if (objSuppliersCol != null)

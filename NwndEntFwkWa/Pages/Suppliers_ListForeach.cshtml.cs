@@ -76,14 +76,10 @@ namespace NwndEntFwkWa.Pages
             int numberOfPagesToShow = Functions.GetGridNumberOfPagesToShow();
             int currentPage = _page == null ? 1 : Convert.ToInt32(_page);
             int startRowIndex = currentPage * rows - rows;
-            string responseBody;
-            int totalRecords;
-            int totalPages;
-            List<Suppliers> objSuppliersCol;
-            responseBody = await Functions.HttpClientGetAsync("SuppliersApi/GetRecordCount/");
-            totalRecords = JsonSerializer.Deserialize<int>(responseBody);
-            totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
-            objSuppliersCol = null;
+            string responseBody = await Functions.HttpClientGetAsync("SuppliersApi/GetRecordCount/");
+            int totalRecords = JsonSerializer.Deserialize<int>(responseBody);
+            int totalPages = (int)Math.Ceiling((float)totalRecords / (float)rows);
+            List<Suppliers> objSuppliersCol = null;
             responseBody = await Functions.HttpClientGetAsync("SuppliersApi/SelectSkipAndTake/?rows=" + rows.ToString() + "&page=" + currentPage.ToString() + "&sidx=" + sidx + "&sord=" + sord);
             if (!string.IsNullOrEmpty(responseBody))
                 objSuppliersCol = JsonSerializer.Deserialize<List<Suppliers>>(responseBody);

@@ -106,11 +106,10 @@ namespace NwndEntFwkWa.Pages
             if (objSuppliersCol == null)
                 return new JsonResult(new { total = 0, page = 0, records = 0, rows = (object)null });
 
-            int page = _page;          
             var jsonData = new
             {
                 total = totalPages,
-                page,
+                page = _page,
                 records = totalRecords,
                 rows = (from objSuppliers in objSuppliersCol
                         select new
